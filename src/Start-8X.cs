@@ -85,9 +85,22 @@ namespace Start8X
         private string searchString;
         private bool searchCancel;
 
+        static MainWindow()
+        {
+            try
+            {
+                InitializeCultures();
+            }
+            catch (Exception e)
+            {
+
+            }
+        }
+
         public MainWindow()
         {
             InitializeComponent();
+            ConnectLayoutEvents();
 
             this.MaxHeight = SystemParameters.MaximizedPrimaryScreenHeight - 20;
             
@@ -188,6 +201,18 @@ namespace Start8X
                 uint uFlags
             );
 
+            [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
+            public struct SHFILEINFO
+            {
+                public IntPtr hIcon;
+                public int iIcon;
+                public uint dwAttributes;
+                [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
+                public string szDisplayName;
+                [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 80)]
+                public string szTypeName;
+            }
+
             private const uint FILE_ATTRIBUTE_NORMAL = 128; 
     
             //These are the flags we can use to get an icon: 
@@ -209,6 +234,17 @@ namespace Start8X
 
         #region "Aero Color"
             //Colorization
+            public struct DWMCOLORIZATIONPARAMS
+            {
+                public UInt32 ColorizationColor;
+                public UInt32 ColorizationAfterglow;
+                public UInt32 ColorizationColorBalance;
+                public UInt32 ColorizationAfterglowBalance;
+                public UInt32 ColorizationBlurBalance;
+                public UInt32 ColorizationGlassReflectionIntensity;
+                public UInt32 ColorizationOpaqueBlend;
+            }
+
             [DllImport("dwmapi.dll", EntryPoint = "#127")]
             static extern void DwmGetColorizationParameters(ref DWMCOLORIZATIONPARAMS dp);
         #endregion
@@ -291,6 +327,22 @@ namespace Start8X
             textSearchString.Text = null;
             
             ChangeWindowColor();
+        }
+
+        private void Window_SizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            //stay on the bottom of the work area
+            Top = SystemParameters.WorkArea.Bottom - e.NewSize.Height;
+        }
+
+        private void Window_GotFocus(object sender, RoutedEventArgs e)
+        {
+
+        }
+
+        private void Window_LostFocus(object sender, RoutedEventArgs e)
+        {
+
         }
 
 

@@ -147,6 +147,13 @@ namespace Start8X
             }
 
         }
+
+        private void scrollSearch_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
+        {
+            // the lists in the search swallow the wheel, so scroll the whole search
+            scrollSearch.ScrollToVerticalOffset(scrollSearch.VerticalOffset - e.Delta);
+            e.Handled = true;
+        }
         #endregion
 
         #region search files
@@ -1041,6 +1048,8 @@ namespace Start8X
             try
             {
                 this.SearchPrograms();
+                if (this.bSearchFiles)
+                    this.SearchFiles();
             }
             catch (System.Exception)
             {

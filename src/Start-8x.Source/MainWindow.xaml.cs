@@ -168,6 +168,31 @@ namespace Start8X
             return null;
         }
 
+        /// <summary>
+        /// open a file, folder or program (like the Explorer does)
+        /// </summary>
+        /// <param name="path">path to open; a shell folder (shell:...) opens in the Explorer</param>
+        /// <param name="asAdmin">run as administrator</param>
+        /// <returns>true if it was started</returns>
+        public bool OpenPath(string path, bool asAdmin = false)
+        {
+            try
+            {
+                ProcessStartInfo info = new ProcessStartInfo(path);
+                if (path.StartsWith("shell:"))
+                    info = new ProcessStartInfo("explorer.exe", path);
+                if (asAdmin)
+                    info.Verb = "runas";
+
+                Process.Start(info);
+                return true;
+            }
+            catch (Exception ex)
+            {
+            }
+            return false;
+        }
+
         #endregion Shell-Events
 
         #region Events
@@ -214,6 +239,42 @@ namespace Start8X
 
             //stop menu change
             bMouseLeaveProgramsBtn = false;
+        }
+
+        /// <summary>
+        /// timerMouseOverMainBtn_Tick is fired after a onMouseOverEvent (countdown)
+        /// </summary>
+        /// <param name="sender">sender object</param>
+        /// <param name="e">event arguments</param>
+        private void timerMouseOverMainBtn_Tick(object sender, EventArgs e)
+        {
+            timerMouseOverMainBtn.Stop();
+
+            //don't open the menu if the user left the button
+            if (bMouseLeaveMainBtn || currentBtnMenu == null)
+                return;
+
+            //the menu takes the mouse, don't open it again when it comes back
+            bMainBtnSwitched = true;
+            currentBtnMenu.IsOpen = true;
+        }
+
+        /// <summary>
+        /// timerMouseOverShutdown_Tick is fired after a onMouseOverEvent (countdown)
+        /// </summary>
+        /// <param name="sender">sender object</param>
+        /// <param name="e">event arguments</param>
+        private void timerMouseOverShutdown_Tick(object sender, EventArgs e)
+        {
+            timerMouseOverShutdown.Stop();
+
+            //don't open the menu if the user left the button
+            if (bMouseLeaveShutdown)
+                return;
+
+            //the menu takes the mouse, don't open it again when it comes back
+            bShutdownSwitched = true;
+            btnShutdownMenu_Click(null, null);
         }
 
         #endregion Events
@@ -314,6 +375,36 @@ namespace Start8X
             return bmpPngExtractor;
         }       
 
+        private void imgUserLogo_PreviewMouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            cm_RightPanel_UserAccounts_Click(sender, e);
+        }
+
+        private void cm_RightPanel_UserAccounts_Click(object sender, RoutedEventArgs e)
+        {
+            RunCommand("control.exe", "/name Microsoft.UserAccounts");
+        }
+
+        /// <summary>
+        /// let the user pick a picture, GetUserImage shows it from now on
+        /// </summary>
+        private void cm_RightPanel_ChangeImage_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                Microsoft.Win32.OpenFileDialog dialog = new Microsoft.Win32.OpenFileDialog();
+                dialog.Filter = "Images|*.bmp;*.jpg;*.jpeg;*.png;*.gif";
+                if (dialog.ShowDialog() != true)
+                    return;
+
+                File.Copy(dialog.FileName, Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\EVSAVIA\\Start-8X\\user.accountpicture", true);
+                GetUserImage();
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+
         #endregion User-Image
 
         #region MenuColor
@@ -393,6 +484,15 @@ namespace Start8X
         #endregion Menu-Color
 
         #region Start-Menu-Search
+
+        /// <summary>
+        /// a found item of the search
+        /// </summary>
+        private struct searchItem
+        {
+            public string path;
+            public string name;
+        }
 
         /// <summary>
         /// bgItemSearch_DoWork starts the item search for the start menu
@@ -522,7 +622,7 @@ namespace Start8X
                         try
                         {
 
-                            ShellLinkLib.ShellLink LNKReader = new ShellLinkLib.ShellLink(node.InnerText);
+                            ShellLinkLib.ShellLink LNKReader = new ShellLinkLib.ShellLink(shortcutPath);
                             tt_Description = LNKReader.Description;
                         }
                         catch
@@ -715,6 +815,13 @@ namespace Start8X
         {
         }
 
+        private void OnListViewDragEnter(object sender, DragEventArgs e)
+        {
+            //the items of the list are moved to sort it
+            if (e.Data.GetDataPresent(typeof(ListViewItem)))
+                e.Effects = DragDropEffects.Move;
+        }
+
         #endregion DragAndDrop
 
         #region ShortcutListDrag&Drop
@@ -781,12 +888,20 @@ namespace Start8X
             e.Handled = true;
         }
 
+        private void listboxRecentPrograms_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+        }
+
         private void listboxUserPrograms_Drop(object sender, DragEventArgs e)
         {
             listboxDrop(e);
         }
 
         private void listboxUserPrograms_DragEnter(object sender, DragEventArgs e)
+        {
+        }
+
+        private void listboxUserPrograms_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
         }
 
@@ -1147,5 +1262,45 @@ namespace Start8X
         }
 
         #endregion RecentMenu-Contextmenu
+
+        #region SearchMenu-Contextmenu
+
+        /// <summary>
+        /// open the selected program of the search and save it in the recent list
+        /// </summary>
+        /// <param name="asAdmin">run as administrator</param>
+        private void OpenSearchProgram(bool asAdmin)
+        {
+            try
+            {
+                ListViewItem lvi = listboxSearchPrograms.SelectedItem as ListViewItem;
+
+                if (lvi != null && OpenPath(lvi.Tag.ToString(), asAdmin))
+                    SaveRecentFile(lvi.Tag.ToString());
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+
+        public void cm_SearchPrograms_Open_Click(object sender, RoutedEventArgs e)
+        {
+            OpenSearchProgram(false);
+        }
+
+        public void cm_SearchPrograms_OpenAsAdmin_Click(object sender, RoutedEventArgs e)
+        {
+            OpenSearchProgram(true);
+        }
+
+        private void cm_SearchPrograms_Properties_Click(object sender, RoutedEventArgs e)
+        {
+            ListViewItem lvi = listboxSearchPrograms.SelectedItem as ListViewItem;
+
+            if (lvi != null)
+                ShellLinkLib.FileProperties.ShowFileProperties(lvi.Tag.ToString());
+        }
+
+        #endregion SearchMenu-Contextmenu
     }
 }

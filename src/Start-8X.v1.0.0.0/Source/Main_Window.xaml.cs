@@ -46,6 +46,8 @@ namespace Start8X
             cm_RecentList_Properties.Click += cm_RecentList_Propertiest_Click;
 
             foldersItem.SelectedItemChanged += foldersItem_SelectedItemChanged;
+            foldersItem.MouseLeftButtonUp += foldersItem_Click;
+            foldersItem.MouseRightButtonUp += foldersItem_RightClick;
 
             // Search results
             scrollSearch.PreviewMouseWheel += scrollSearch_PreviewMouseWheel;

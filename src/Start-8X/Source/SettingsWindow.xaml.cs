@@ -669,6 +669,12 @@ namespace Start8X
 
         private void btnApply_Click(object sender, RoutedEventArgs e)
         {
+            // save settings
+            SaveSettings(false);
+            mainWindow.LoadXMLSettings();
+
+            // reload menu
+            mainWindow.SaveRecentFile(null);
         }
 
 
