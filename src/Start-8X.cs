@@ -119,6 +119,17 @@ namespace Start8X
             }
             settingsXmlPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\EVSAVIA\\Start-8X\\Settings.xml";
 
+            //a Settings.xml that is no valid xml any more is created anew
+            try
+            {
+                if (File.Exists(settingsXmlPath))
+                    new XmlDocument().Load(settingsXmlPath);
+            }
+            catch (XmlException)
+            {
+                File.Delete(settingsXmlPath);
+            }
+
             //Create a new Settings.xml if one doesn't exist
             //if this is the first start then the settings window will be opened
             XmlDocument doc = new XmlDocument();
@@ -384,6 +395,7 @@ namespace Start8X
             reg = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion");
 
             string ProductName = (string)reg.GetValue("ProductName");
+            reg.Close();
 
             return ProductName.StartsWith("Windows 10");
         }

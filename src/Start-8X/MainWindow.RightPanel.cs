@@ -744,7 +744,14 @@ namespace Start8X
                     if (file.Attributes.HasFlag(FileAttributes.Hidden) || file.Attributes.HasFlag(FileAttributes.System))
                         continue;
 
-                    file.Delete();
+                    // an entry in use stays; the others are deleted
+                    try
+                    {
+                        file.Delete();
+                    }
+                    catch (Exception ex)
+                    {
+                    }
                 }
             }
             catch (Exception ex)

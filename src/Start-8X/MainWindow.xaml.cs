@@ -134,7 +134,7 @@ namespace Start8X
             
             if (searchProgramsList.Count > 40)
             {
-                searchProgramsList.RemoveRange(39, searchProgramsList.Count - 40);
+                searchProgramsList.RemoveRange(40, searchProgramsList.Count - 40);
             }
 
             if (!bgItemSearch.IsBusy)

@@ -158,9 +158,10 @@ namespace Start8X
                 SHFILEINFO shellInfo = new SHFILEINFO();
                 SHGetFileInfo(path, FILE_ATTRIBUTE_NORMAL, ref shellInfo, (uint)Marshal.SizeOf(typeof(SHFILEINFO)), SHGFI_DISPLAYNAME);
                 string retStr = shellInfo.szDisplayName;
-                //remove fileextension
-                if (retStr.Contains("."))
-                    retStr = retStr.Remove(retStr.LastIndexOf("."));
+                //remove fileextension (only if Explorer shows it)
+                string ext = System.IO.Path.GetExtension(path);
+                if (ext.Length > 0 && !Directory.Exists(path) && retStr.EndsWith(ext, StringComparison.OrdinalIgnoreCase))
+                    retStr = retStr.Remove(retStr.Length - ext.Length);
 
                 return retStr;
             }
@@ -445,7 +446,7 @@ namespace Start8X
                 {
                     DWMCOLORIZATIONPARAMS dp = new DWMCOLORIZATIONPARAMS();
                     DwmGetColorizationParameters(ref dp);
-                    UInt32 colorValue = dp.ColorizationColorBalance;
+                    UInt32 colorValue = dp.ColorizationAfterglow;
                     rectAfterglow.Fill = new SolidColorBrush(Color.FromArgb(255, BitConverter.GetBytes(colorValue)[2], BitConverter.GetBytes(colorValue)[1], BitConverter.GetBytes(colorValue)[0]));
                     rectAfterglow.Visibility = Visibility.Visible;
                 }
@@ -467,7 +468,7 @@ namespace Start8X
                 {
                     DWMCOLORIZATIONPARAMS dp = new DWMCOLORIZATIONPARAMS();
                     DwmGetColorizationParameters(ref dp);
-                    UInt32 colorValue = dp.ColorizationAfterglowBalance;
+                    UInt32 colorValue = dp.ColorizationColor;
                     rectBalance.Fill = new SolidColorBrush(Color.FromArgb(255, BitConverter.GetBytes(colorValue)[2], BitConverter.GetBytes(colorValue)[1], BitConverter.GetBytes(colorValue)[0]));
                     rectBalance.Visibility = Visibility.Visible;
                 }
@@ -636,7 +637,7 @@ namespace Start8X
                             item.Tag = shortcutPath;
                             //remove .lnk
                             string fileName = name;
-                            if (fileName.Contains("."))
+                            if (fileName.ToLower().EndsWith(".lnk"))
                                 fileName = fileName.Remove(fileName.LastIndexOf("."));
                             string tt_Name = fileName;
                             item.Content = tt_Name;
@@ -863,7 +864,7 @@ namespace Start8X
                 {
                     //just get display name and create new list item
                     FileInfo fi = new FileInfo(itemPath[0]);
-                    string iName = fi.Name.Replace(fi.Extension, "");
+                    string iName = fi.Extension.Length > 0 ? fi.Name.Replace(fi.Extension, "") : fi.Name;
 
                     AddShortcutList(itemPath[0], iName);
                 }

@@ -206,8 +206,11 @@ namespace Start8X
                     settingsElement = (XmlElement)settingsElement.GetElementsByTagName("user")[0];
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                // a file that is no valid xml any more is created anew
+                if (ex is XmlException)
+                    File.Delete(settingsXmlPath);
                 SaveSettings(true);
                 return;
             }
@@ -424,15 +427,15 @@ namespace Start8X
                 xmlDoc.Load(settingsXmlPath);
                 XmlNode element = xmlDoc.SelectSingleNode("Settings");
 
-                // delete user settings
-                XmlNode remove = element.SelectSingleNode("user");
+                // delete the settings to save (user or default)
+                XmlNode remove = element.SelectSingleNode(safeDefault ? "default" : "user");
                 if (remove != null)
                 {
                     element.RemoveChild(remove);
                 }
                 
-                // create user settings
-                element.AppendChild(xmlDoc.CreateElement("user"));
+                // create them anew
+                element.AppendChild(xmlDoc.CreateElement(safeDefault ? "default" : "user"));
             }
             else
             {

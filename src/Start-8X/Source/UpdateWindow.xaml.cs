@@ -46,7 +46,7 @@ namespace Start8X
             catch (Exception)
             {
                 updater = null;
-                txtUpdateState.Text = "Start-8X is up to date.";
+                txtUpdateState.Text = "The update check failed.";
             }
         }
 
