@@ -34,7 +34,7 @@ namespace Start8X
             cm_UserList_Open.Click += cm_UserList_Open_Click;
             cm_UserList_OpenAsAdmin.Click += cm_UserList_OpenAsAdmin_Click;
             cm_UserList_RemoveItem.Click += cm_UserList_RemoveItem_Click;
-            cm_UserList_Properties.Click += cm_UserList_Propertiest_Click;
+            cm_UserList_Properties.Click += cm_UserList_Properties_Click;
 
             listboxRecentPrograms.Drop += listboxRecentPrograms_Drop;
             listboxRecentPrograms.DragOver += listboxRecentPrograms_DragEnter;
@@ -43,7 +43,7 @@ namespace Start8X
             cm_RecentList_OpenAsAdmin.Click += cm_RecentList_OpenAsAdmin_Click;
             cm_RecentList_RemoveItem.Click += cm_RecentList_RemoveItem_Click;
             cm_RecentList_Clear.Click += cm_RecentList_Clear_Click;
-            cm_RecentList_Properties.Click += cm_RecentList_Propertiest_Click;
+            cm_RecentList_Properties.Click += cm_RecentList_Properties_Click;
 
             foldersItem.SelectedItemChanged += foldersItem_SelectedItemChanged;
             foldersItem.MouseLeftButtonUp += foldersItem_Click;

@@ -665,17 +665,17 @@ namespace Start8X
         {
             XmlDocument xmlDocument = new XmlDocument();
             xmlDocument.Load(settingsXmlPath);
-            XmlElement itemElementRecent = null;
+            XmlElement itemElementShortcuts = null;
 
-            itemElementRecent = xmlDocument.DocumentElement;
-            itemElementRecent = (XmlElement)itemElementRecent.GetElementsByTagName("shortcuts")[0];
+            itemElementShortcuts = xmlDocument.DocumentElement;
+            itemElementShortcuts = (XmlElement)itemElementShortcuts.GetElementsByTagName("shortcuts")[0];
 
-            itemElementRecent.RemoveAll();
+            itemElementShortcuts.RemoveAll();
 
             foreach (System.Windows.Controls.ListBoxItem item in listboxUserPrograms.Items)
             {
                 XmlElement element = xmlDocument.CreateElement("shortcut");
-                itemElementRecent.AppendChild(element);
+                itemElementShortcuts.AppendChild(element);
                 XmlAttribute attribute1 = xmlDocument.CreateAttribute("name");
                 attribute1.Value = (string)item.Content;
                 element.Attributes.Append(attribute1);
@@ -984,7 +984,7 @@ namespace Start8X
             { }
         }
 
-        private void cm_UserList_Propertiest_Click(object sender, RoutedEventArgs e)
+        private void cm_UserList_Properties_Click(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -1238,7 +1238,7 @@ namespace Start8X
             SaveRecentFile(null);
         }
 
-        private void cm_RecentList_Propertiest_Click(object sender, RoutedEventArgs e)
+        private void cm_RecentList_Properties_Click(object sender, RoutedEventArgs e)
         {
             try
             {

@@ -759,13 +759,13 @@ namespace Start8X
                 // 3. Directories in folders from all user programs dir
                 try
                 {
-                    foreach (System.String dinfo in System.IO.Directory.GetDirectories(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonPrograms)+folderpath))
+                    foreach (System.String dirpath in System.IO.Directory.GetDirectories(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonPrograms)+folderpath))
                     {
-                        string folderShownName = dinfo.Substring(dinfo.LastIndexOf(@"\") + 1);
+                        string folderShownName = dirpath.Substring(dirpath.LastIndexOf(@"\") + 1);
                         
                             try
                             {
-                                folderShownName = GetDisplayName(dinfo);
+                                folderShownName = GetDisplayName(dirpath);
                             }
                             catch (System.Exception)
                             {
@@ -773,7 +773,7 @@ namespace Start8X
 
                         TreeViewItem newItem = new TreeViewItem();
                         newItem.Header = folderShownName;
-                        newItem.Tag = dinfo;
+                        newItem.Tag = dirpath;
                         newItem.FontWeight = FontWeights.Normal;
                         newItem.Items.Add(dummyNode);
                         newItem.Expanded += new System.Windows.RoutedEventHandler(folder_Expanded);
@@ -788,13 +788,13 @@ namespace Start8X
                 try
                 {
 
-                    foreach (System.String dinfo in System.IO.Directory.GetDirectories(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Programs)+folderpath))
+                    foreach (System.String dirpath in System.IO.Directory.GetDirectories(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Programs)+folderpath))
                     {
-                        string folderShownName = dinfo.Substring(dinfo.LastIndexOf(@"\") + 1);
+                        string folderShownName = dirpath.Substring(dirpath.LastIndexOf(@"\") + 1);
 
                             try
                             {
-                                folderShownName = GetDisplayName(dinfo);
+                                folderShownName = GetDisplayName(dirpath);
                             }
                             catch (System.Exception)
                             {
@@ -802,7 +802,7 @@ namespace Start8X
 
                         TreeViewItem newItem = new TreeViewItem();
                         newItem.Header = folderShownName;
-                        newItem.Tag = dinfo;
+                        newItem.Tag = dirpath;
                         newItem.FontWeight = FontWeights.Normal;
                         newItem.Items.Add(dummyNode);
                         newItem.Expanded += new System.Windows.RoutedEventHandler(folder_Expanded);

@@ -53,8 +53,8 @@ namespace Start8X
 
             // translate this dialog
 
-            AssemblyTrademarkAttribute titleAtt = (AssemblyTrademarkAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyTrademarkAttribute));
-            btnHomepage.Content = titleAtt.Trademark;
+            AssemblyTrademarkAttribute trademarkAtt = (AssemblyTrademarkAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyTrademarkAttribute));
+            btnHomepage.Content = trademarkAtt.Trademark;
 
             AssemblyTitleAttribute prodAtt = (AssemblyTitleAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyTitleAttribute));
             txtProduct.Text = prodAtt.Title;
@@ -416,7 +416,7 @@ namespace Start8X
         }
 
         // save settings to xml file
-        void SaveSettings(Boolean safeDefault)
+        void SaveSettings(Boolean saveDefault)
         {
 
             XmlDocument xmlDoc = new XmlDocument();
@@ -428,14 +428,14 @@ namespace Start8X
                 XmlNode element = xmlDoc.SelectSingleNode("Settings");
 
                 // delete the settings to save (user or default)
-                XmlNode remove = element.SelectSingleNode(safeDefault ? "default" : "user");
+                XmlNode remove = element.SelectSingleNode(saveDefault ? "default" : "user");
                 if (remove != null)
                 {
                     element.RemoveChild(remove);
                 }
                 
                 // create them anew
-                element.AppendChild(xmlDoc.CreateElement(safeDefault ? "default" : "user"));
+                element.AppendChild(xmlDoc.CreateElement(saveDefault ? "default" : "user"));
             }
             else
             {
@@ -450,7 +450,7 @@ namespace Start8X
 
             // get correct element
             XmlElement rootElement = null;
-            if (safeDefault)
+            if (saveDefault)
             {
                 rootElement = xmlDoc.DocumentElement;
                 rootElement = (XmlElement)rootElement.GetElementsByTagName("default")[0];

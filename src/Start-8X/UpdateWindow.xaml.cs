@@ -22,8 +22,8 @@ namespace Start8X
             // homepage url
             try
             {
-                AssemblyTrademarkAttribute titleAtt = (AssemblyTrademarkAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyTrademarkAttribute));
-                homepageUrl = titleAtt.Trademark;
+                AssemblyTrademarkAttribute trademarkAtt = (AssemblyTrademarkAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyTrademarkAttribute));
+                homepageUrl = trademarkAtt.Trademark;
             }
             catch (Exception)
             {
