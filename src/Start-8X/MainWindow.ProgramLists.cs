@@ -51,8 +51,7 @@ namespace Start8X
             if (iconLarge[0] != IntPtr.Zero)
                 icon = System.Drawing.Icon.FromHandle(iconLarge[0]);
 
-            System.Drawing.Bitmap bit = null;
-            bit = icon.ToBitmap();
+            System.Drawing.Bitmap bit = icon.ToBitmap();
             BitmapSource bmSource = null;
 
             System.IO.MemoryStream ms = new System.IO.MemoryStream();
@@ -80,7 +79,7 @@ namespace Start8X
             finally
             {
                 if (ms != null)
-                    ((IDisposable)ms).Dispose();
+                    ms.Dispose();
             }
 
             bsFolder = bmSource.Clone();
@@ -101,8 +100,7 @@ namespace Start8X
             if (iconLarge[0] != IntPtr.Zero)
                 icon = System.Drawing.Icon.FromHandle(iconLarge[0]);
 
-            System.Drawing.Bitmap bit = null;
-            bit = icon.ToBitmap();
+            System.Drawing.Bitmap bit = icon.ToBitmap();
             BitmapSource bmSource = null;
 
             System.IO.MemoryStream ms = new System.IO.MemoryStream();
@@ -130,7 +128,7 @@ namespace Start8X
             finally
             {
                 if (ms != null)
-                    ((IDisposable)ms).Dispose();
+                    ms.Dispose();
             }
 
             bsShield = bmSource.Clone();
@@ -513,8 +511,7 @@ namespace Start8X
 
             string fileName = fi.Name;
             fileName = fileName.Remove(fileName.LastIndexOf("."));
-            string tt_Name = fileName;
-            temp.name = tt_Name;
+            temp.name = fileName;
 
             e.Result = temp;
         }
@@ -639,8 +636,7 @@ namespace Start8X
                             string fileName = name;
                             if (fileName.ToLower().EndsWith(".lnk"))
                                 fileName = fileName.Remove(fileName.LastIndexOf("."));
-                            string tt_Name = fileName;
-                            item.Content = tt_Name;
+                            item.Content = fileName;
 
                             if (tt_Description != null && tt_Description.Length > 0)
                                 item.ToolTip = tt_Description;
@@ -1162,7 +1158,7 @@ namespace Start8X
             try
             {
                 FileInfo fi = new FileInfo(item.Tag.ToString());
-                Process proc = Process.Start(item.Tag.ToString());
+                Process.Start(item.Tag.ToString());
 
                 //write item clicket in search to mru
                 if (item.Parent == listboxSearchPrograms)

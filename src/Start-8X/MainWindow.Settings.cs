@@ -35,7 +35,7 @@ namespace Start8X
             {
                 XmlNodeList node;
                 node = root.GetElementsByTagName("comboLanguagePath");
-                string sLanguagePath = @node[0].InnerText;
+                string sLanguagePath = node[0].InnerText;
 
                 if (File.Exists(sLanguagePath))
                 {

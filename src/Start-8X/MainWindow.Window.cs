@@ -298,7 +298,7 @@ namespace Start8X
                 updater = null;
             }
 
-            if (bAutoUpdate && (object)updater != null)
+            if (bAutoUpdate && updater != null)
             {
                 updater.OnUpdate += new LorroLio.UpdateHandler(updater_OnUpdate);
                 updater.RunUpdateCheck();

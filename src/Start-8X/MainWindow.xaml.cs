@@ -40,17 +40,11 @@ namespace Start8X
             // then search in windows
             System.IO.DirectoryInfo dinfo4 = new System.IO.DirectoryInfo(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Windows));
 
-            // then search in all users windows search path
-            System.IO.DirectoryInfo dinfo5 = new System.IO.DirectoryInfo(System.Environment.GetFolderPath(System.Environment.SpecialFolder.StartMenu));
-
             // then search in user profile dir
             System.IO.DirectoryInfo dinfo6 = new System.IO.DirectoryInfo(System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile));
 
             // then search in user desktop dir
             System.IO.DirectoryInfo dinfo7 = new System.IO.DirectoryInfo(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop));
-
-            // then search in recent dir
-            System.IO.DirectoryInfo dinfo8 = new System.IO.DirectoryInfo(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Recent));
 
             // then search in user documents
             System.IO.DirectoryInfo dinfo9 = new System.IO.DirectoryInfo(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal));
@@ -220,8 +214,7 @@ namespace Start8X
                         newItem.Tag = finfo.FullName;
                         string itemname = finfo.Name;
                         itemname = itemname.Remove(itemname.LastIndexOf("."));
-                        string itemShownName = itemname;
-                        newItem.Content = itemShownName;
+                        newItem.Content = itemname;
                         newItem.Margin = new Thickness(4);
 
                         // Add new item to listview
@@ -283,10 +276,6 @@ namespace Start8X
                         try
                         {
                             System.Windows.Controls.TreeViewItem newItem = new System.Windows.Controls.TreeViewItem();
-                            string itemShownName;
-
-                            itemShownName = finfo.Name;
-                            itemShownName = itemShownName.Remove(finfo.Name.Length - finfo.Extension.Length);
 
                             newItem.Header = itemname;
                             newItem.Tag = finfo.FullName;
@@ -346,10 +335,6 @@ namespace Start8X
                         try
                         {
                             System.Windows.Controls.TreeViewItem newItem = new System.Windows.Controls.TreeViewItem();
-                            string itemShownName;
-
-                            itemShownName = finfo.Name;
-                            itemShownName = itemShownName.Remove(finfo.Name.Length - finfo.Extension.Length);
 
                             newItem.Header = itemname;
                             newItem.Tag = finfo.FullName;
@@ -418,10 +403,6 @@ namespace Start8X
                             try
                             {
                                 System.Windows.Controls.TreeViewItem newItem = new System.Windows.Controls.TreeViewItem();
-                                string itemShownName;
-
-                                itemShownName = finfo.Name;
-                                itemShownName = itemShownName.Remove(finfo.Name.Length - finfo.Extension.Length);
 
                                 newItem.Header = itemname;
                                 newItem.Tag = finfo.FullName;
@@ -491,10 +472,6 @@ namespace Start8X
                                 try
                                 {
                                     System.Windows.Controls.TreeViewItem newItem = new System.Windows.Controls.TreeViewItem();
-                                    string itemShownName;
-
-                                    itemShownName = finfo.Name;
-                                    itemShownName = itemShownName.Remove(finfo.Name.Length - finfo.Extension.Length);
 
                                     newItem.Header = itemname;
                                     newItem.Tag = finfo.FullName;
@@ -660,10 +637,8 @@ namespace Start8X
                         try
                         {
                             System.Windows.Controls.TreeViewItem newItem = new System.Windows.Controls.TreeViewItem();
-                            string itemShownName;
-                            itemShownName = itemname;
-                            newItem.Header = itemShownName;
-                            newItem.Tag = finfo.FullName.ToString();
+                            newItem.Header = itemname;
+                            newItem.Tag = finfo.FullName;
                             newItem.FontWeight = FontWeights.Normal;
                             if (description != null && description.Length > 0)
                             {
@@ -716,10 +691,8 @@ namespace Start8X
                         try
                         {
                             TreeViewItem newItem = new TreeViewItem();
-                            string itemShownName;
-                            itemShownName = itemname;
-                            newItem.Header = itemShownName;
-                            newItem.Tag = finfo.FullName.ToString();
+                            newItem.Header = itemname;
+                            newItem.Tag = finfo.FullName;
                             newItem.FontWeight = FontWeights.Normal;
                             if (description != null && description.Length > 0)
                             {

@@ -374,7 +374,7 @@ namespace Start8X
                     String sliderTransparencyNode = sliderTransparencyNodeList[0].InnerText;
                     if (sliderTransparencyNode.Length != 0)
                     {
-                        this.sliderTransparency.Value = (double)Convert.ToInt32(sliderTransparencyNode);
+                        this.sliderTransparency.Value = Convert.ToInt32(sliderTransparencyNode);
                     }
                 }
             }
